@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Web;
+using System.Web.Configuration;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
@@ -122,13 +123,13 @@ namespace LorviTec
 
             try
             {
-                if (authorise.Username != "Admin")
+                if (authorise.Username != WebConfigurationManager.AppSettings["Username"])
                     throw new SoapHeaderException("invalid user", SoapException.ClientFaultCode);
 
-                if (authorise.Password != "Password")
+                if (authorise.Password != WebConfigurationManager.AppSettings["Password"])
                     throw new SoapHeaderException("invalid user", SoapException.ClientFaultCode);
 
-                if (authorise.Username == "Admin" && authorise.Password == "Password")
+                if (authorise.Username == WebConfigurationManager.AppSettings["Username"] && authorise.Password == WebConfigurationManager.AppSettings["Password"])
                 {
                     conn.ConnectionString = connString;
 

@@ -3,7 +3,7 @@
 cd "$(dirname "$0")/.." && dotnet build -v q || exit 1
 fastcgi-mono-server4 /applications=/:src /socket=tcp:127.0.0.1:9000 & mono=$!
 nginx -p "$PWD" -c nginx.conf -e stderr & web=$!
-trap 'kill $mono $web' EXIT
+trap 'kill $mono $web; [ -f src/Web.config.bak ] && mv src/Web.config.bak src/Web.config' EXIT
 passed=0 failed=0
 soap() {
   curl -s -H 'Content-Type: text/xml' -H "SOAPAction: \"http://www.booking-services.example/$1\"" http://127.0.0.1:8080/Schedules.asmx -d \
@@ -24,5 +24,8 @@ for bad in 'Admin x' 'admin Password'; do
   check "GetBooking $bad" "$(soap GetBooking '<CustomerID>1</CustomerID>' "$(login $bad)" | fields 'faultstring|BookingID')" \
     "<faultstring>System.Web.Services.Protocols.SoapHeaderException: invalid user "
 done
+sed -i.bak 's/value="Password"/value="Secret"/' src/Web.config && sleep 2
+check "GetBooking Admin/Secret from Web.config" "$(soap GetBooking '<CustomerID>1</CustomerID>' "$(login Admin Secret)" | fields 'BookingID')" \
+  "<BookingID>1 <BookingID>2 "
 echo "$passed passed, $failed failed"
 [ "$failed" = 0 ]
